@@ -12,7 +12,7 @@ namespace Obbero.TFS.BranchIndicator
         /// Returns null when there is no context, the solution has no path, the path is in no
         /// workspace, or no branch holds it.
         /// </summary>
-        public static BranchObject GetBranchFromSolution(IServiceProvider provider, Solution solution, ITeamFoundationContext context)
+        public static BranchObject GetBranchFromSolution(this IServiceProvider provider, Solution solution, ITeamFoundationContext context)
         {
             if (context == null) { return null; }
             var vcs = context.TeamProjectCollection.GetService(typeof(VersionControlServer)) as VersionControlServer;

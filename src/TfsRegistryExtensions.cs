@@ -12,9 +12,9 @@ namespace Obbero.TFS.BranchIndicator
         /// </summary>
         public static void SetBranchColours(this ITeamFoundationRegistry registry, BranchSetting branch)
         {
-            registry.SetUserValue(string.Format("Branch-{0}-PrimaryColor", branch.ID), branch.PrimaryColor.ToString());
-            registry.SetUserValue(string.Format("Branch-{0}-SecondaryColor", branch.ID), branch.SecondaryColor.ToString());
-            registry.SetUserValue(string.Format("Branch-{0}-Gradient", branch.ID), branch.Gradient);            
+            registry.SetUserValue(string.Format("/Branch-{0}-PrimaryColor", branch.ID), branch.PrimaryColor.ToString());
+            registry.SetUserValue(string.Format("/Branch-{0}-SecondaryColor", branch.ID), branch.SecondaryColor.ToString());
+            registry.SetUserValue(string.Format("/Branch-{0}-Gradient", branch.ID), branch.Gradient);            
         }
 
         public static void PopulateBranchColours(this ITeamFoundationRegistry registry, BranchSetting branch)

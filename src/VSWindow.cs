@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Interop;
-using EnvDTE;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Obbero.TFS.BranchIndicator
