@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.Controls;
@@ -60,13 +61,14 @@ namespace Obbero.TFS.BranchIndicator
         {
 
             base.SaveContext(sender, e); 
-            // Runs off the UI thread with the context captured now, so a later context switch does
-            // not change which collection is written.
-            Task.Factory.StartNew(DoSave, CurrentContext);
+            // Runs off the UI thread with the context and the branch list captured now, so a later
+            // context switch or reload does not change which collection or branches are written.
+            var branches = Model.Branches.ToArray();
+            Task.Factory.StartNew(obj => DoSave(obj, branches), CurrentContext);
 
         }
 
-        private void DoSave(object obj)
+        private void DoSave(object obj, BranchSetting[] branches)
         {
             // Anything other than a context, including null, makes the save a no-op.
             var context = obj as ITeamFoundationContext;
@@ -74,7 +76,7 @@ namespace Obbero.TFS.BranchIndicator
 
             var registry = context.TeamProjectCollection.ConfigurationServer.GetService<ITeamFoundationRegistry>();
 
-            foreach (var branchSetting in Model.Branches)
+            foreach (var branchSetting in branches)
             {
                 registry.SetBranchColours(branchSetting);
             }
@@ -90,6 +92,8 @@ namespace Obbero.TFS.BranchIndicator
         {
             // Without this, every Refresh, Loaded or context change would add the branches again.
             Model.Branches.Clear();
+            // Not connected: the list stays empty.
+            if (context == null) { return; }
 
             var vcs = ((TfsConnection)context.TeamProjectCollection).GetService<VersionControlServer>();
             var branches = TfsHelpers.GetBranches(vcs);

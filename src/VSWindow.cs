@@ -113,7 +113,7 @@ namespace Obbero.TFS.BranchIndicator
 
         public void Reset()
         {
-            if (window == null) return;
+            if (window == null || titlebar == null) return;
             // Queued on the window's dispatcher so callers on any thread are marshalled to the UI
             // thread. Queued calls run in the order they were posted.
             window.Dispatcher.InvokeAsync(DoReset);
