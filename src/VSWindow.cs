@@ -17,7 +17,7 @@ namespace Obbero.TFS.BranchIndicator
         private readonly Brush originalTitleBarBrush;
         private readonly Brush originalTitleBarFontBrush;
         private readonly IntPtr Handle;
-        private Type MainWindowToolBarType = null; 
+        private Type MainWindowTitleBarType = null; 
 
         public VSWindow(EnvDTE.DTE dte)
         {
@@ -40,11 +40,11 @@ namespace Obbero.TFS.BranchIndicator
             // The title bar type is looked up by name in the main window's own assembly and
             // namespace. If the type is not there, titlebar stays null and every change or reset
             // call returns early.
-            if (MainWindowToolBarType == null) MainWindowToolBarType = window.GetType().Assembly.GetType(string.Format("{0}.{1}", window.GetType().Namespace, ("MainWindowTitleBar")));
-            if (MainWindowToolBarType == null) return null;
+            if (MainWindowTitleBarType == null) MainWindowTitleBarType = window.GetType().Assembly.GetType(string.Format("{0}.{1}", window.GetType().Namespace, ("MainWindowTitleBar")));
+            if (MainWindowTitleBarType == null) return null;
             // Breadth-first search, so the shallowest title bar in the visual tree is the one
             // used.
-            return FindChildItemsNoRecursion(MainWindowToolBarType, window, false)
+            return FindChildItemsNoRecursion(MainWindowTitleBarType, window, false)
                    .FirstOrDefault() as Border;
         }
 
@@ -54,7 +54,7 @@ namespace Obbero.TFS.BranchIndicator
             if (parent == null) return null;
             foreach (var child in LogicalTreeHelper.GetChildren(parent))
             {
-                if (MainWindowToolBarType.IsAssignableFrom(child.GetType())) return child as UIElement;
+                if (MainWindowTitleBarType.IsAssignableFrom(child.GetType())) return child as UIElement;
                 var ret = RecurseChildControls(child as FrameworkElement);
                 if (ret != null) return ret;
             }
@@ -153,7 +153,7 @@ namespace Obbero.TFS.BranchIndicator
             if (titlebar == null) return;
             if (useGradient) titlebar.Dispatcher.InvokeAsync<Brush>(() =>
             {
-                LinearGradientBrush gradient = CreateGradientBush(colour);
+                LinearGradientBrush gradient = CreateGradientBrush(colour);
                 titlebar.Background = gradient;
                 return gradient;
             }
@@ -168,7 +168,7 @@ namespace Obbero.TFS.BranchIndicator
         }
 
         [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses")]
-        private LinearGradientBrush CreateGradientBush(Color colour)
+        private LinearGradientBrush CreateGradientBrush(Color colour)
         {
             // A non-solid original brush fades to Transparent instead. Stops: original at 0, the
             // branch colour at 0.25, original again from 0.75 to the end.
