@@ -95,7 +95,7 @@ namespace Obbero.TFS.BranchIndicator
             // Not connected: the list stays empty.
             if (context == null) { return; }
 
-            var vcs = ((TfsConnection)context.TeamProjectCollection).GetService<VersionControlServer>();
+            var vcs = context.TeamProjectCollection.GetService<VersionControlServer>();
             var branches = TfsHelpers.GetBranches(vcs);
 
             var registry = context.TeamProjectCollection.ConfigurationServer.GetService<ITeamFoundationRegistry>();            

@@ -40,7 +40,7 @@ namespace Obbero.TFS.BranchIndicator
             // The title bar type is looked up by name in the main window's own assembly and
             // namespace. If the type is not there, titlebar stays null and every change or reset
             // call returns early.
-            if (MainWindowTitleBarType == null) MainWindowTitleBarType = window.GetType().Assembly.GetType(string.Format("{0}.{1}", window.GetType().Namespace, ("MainWindowTitleBar")));
+            if (MainWindowTitleBarType == null) MainWindowTitleBarType = window.GetType().Assembly.GetType(string.Format("{0}.{1}", window.GetType().Namespace, "MainWindowTitleBar"));
             if (MainWindowTitleBarType == null) return null;
             // Breadth-first search, so the shallowest title bar in the visual tree is the one
             // used.
@@ -75,8 +75,7 @@ namespace Obbero.TFS.BranchIndicator
             var children = VisualTreeHelper.GetChildrenCount(parent);
             for (int i = 0; i < children; i++)
             {
-                var x = VisualTreeHelper.GetChild(parent, i);
-                queue.Enqueue(x);
+                queue.Enqueue(VisualTreeHelper.GetChild(parent, i));
             }
 
             while (queue.Count > 0)
@@ -95,8 +94,7 @@ namespace Obbero.TFS.BranchIndicator
                     var subchildren = VisualTreeHelper.GetChildrenCount(item);
                     for (int i = 0; i < subchildren; i++)
                     {
-                        var x = VisualTreeHelper.GetChild(item, i);
-                        queue.Enqueue(x);
+                        queue.Enqueue(VisualTreeHelper.GetChild(item, i));
                     }
                 }
             }
