@@ -10,10 +10,9 @@ using Microsoft.TeamFoundation.VersionControl.Client;
 namespace Obbero.TFS.BranchIndicator
 {
     /// <summary>
-    /// The first argument must stay equal to SectionId below; the last is the sort priority within
-    /// the parent page.
+    /// The last argument is the sort priority within the parent page.
     /// </summary>
-    [TeamExplorerSection("F4226B28-5460-4ED3-84C2-851285F89DB9", "0417A9A3-92E7-4DAD-9E9C-BB92B1F3A39B", 40)]
+    [TeamExplorerSection(BranchSettingsSection.SectionId, "0417A9A3-92E7-4DAD-9E9C-BB92B1F3A39B", 40)]
     public sealed class BranchSettingsSection : TeamExplorerBaseSection
     {
         public const string SectionId = "F4226B28-5460-4ED3-84C2-851285F89DB9";
