@@ -184,7 +184,7 @@ namespace Obbero.TFS.BranchIndicator
             }
         }
 
-        //Attach to VS events so we know when TFS is conencted
+        //Attach to VS events so we know when TFS is connected
         private void AttachToTFS()
         {
             // Detaching first keeps the handler from being added twice when the shell leaves the
